@@ -1,0 +1,433 @@
+namespace DallaRexLibrary
+{
+    using System.Linq;
+
+    using global::DallaRex.SecurityInterface.Desktop;
+    using Rebex.IO.Compression;
+    using Rebex.Security;
+    using Rebex.Security.Cryptography;
+    using Rebex;
+
+    /// <summary>
+    /// Implements DallaRex's security interface
+    /// </summary>
+    public class RoyalSecurityInterface : RoyalSecurityInterfaceBase
+    {
+        /// <summary>
+        /// Every password this class derives starts from this value, so changing it makes all data
+        /// encrypted or hashed with the old value unreadable.
+        /// </summary>
+        private readonly string staticKey = StreamInvoker.IncreaseReference(78);
+
+        /// <summary>
+        /// Appended to the container password on both write and read, so the two must share it or
+        /// the ZIP will not open.
+        /// </summary>
+        private readonly string containerPasswordSuffix = StreamInvoker.IncreaseReference(
+            179);
+
+        /// <summary>
+        /// The single entry name under which metadata is written and by which it is recognised on
+        /// read; both sides depend on it matching.
+        /// </summary>
+        private readonly string metadataEntryName = StreamInvoker.IncreaseReference(
+            280);
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="RoyalSecurityInterface" /> class.
+        /// </summary>
+        public RoyalSecurityInterface()
+        {
+        }
+
+        /// <summary>
+        /// A static-key request wins over any supplied password; a null password without the static
+        /// key yields an empty string, which VerifyPassword then rejects.
+        /// </summary>
+        private string GetPassword(bool useStaticKey, string passwordOrEmptyForStaticKey)
+        {
+            var result = string.Empty;
+
+            if (useStaticKey)
+            {
+                result = this.staticKey;
+            }
+            else if (passwordOrEmptyForStaticKey != null)
+            {
+                // User passwords are always combined with the static key, so the same user
+                // password gives different keys than it would on its own.
+                result = EmulatorStack.IncreaseReference(this.staticKey, passwordOrEmptyForStaticKey);
+            }
+
+            return result;
+        }
+
+        /// <inheritdoc cref="RoyalSecurityInterfaceBase.Encrypt(string, bool, string)"/>
+        public override string Encrypt(
+            string decryptedValue,
+            bool useStaticKey,
+            string passwordOrEmptyForStaticKey)
+        {
+            // Empty input short-circuits before any password check, so an empty value never throws
+            // even with a missing password.
+            if (FunctionFactory.IncreaseReference(decryptedValue))
+            {
+                return string.Empty;
+            }
+
+            var password = this.GetPassword(
+                useStaticKey,
+                passwordOrEmptyForStaticKey);
+
+            // Rejects an empty password before any stream is opened.
+            VerifyPassword(password);
+
+            var result = string.Empty;
+
+            using (var input = MenuType.IncreaseReference(RegistryAttribute.IncreaseReference(ConditionManager.IncreaseReference(), decryptedValue)))
+            {
+                using (var output = ConfigSerializer.IncreaseReference())
+                {
+                    var fileEncryption = QueueQueue.IncreaseReference();
+
+                    PathEditor.IncreaseReference(fileEncryption, (FileEncryptionAlgorithm)DomainType.IncreaseReference(0));
+
+                    // The algorithm and key derivation set here must match those used in Decrypt,
+                    // or earlier output cannot be read back.
+                    FormEditor.IncreaseReference(fileEncryption, password, (KeyDerivationAlgorithm)DomainType.IncreaseReference(4));
+
+                    DiskEventArgs.IncreaseReference(fileEncryption, input, output);
+
+                    var encryptedData = DatabaseInfo.IncreaseReference(output);
+
+                    var encryptedSize = encryptedData.Length;
+
+                    // The full encrypted length is passed explicitly so the whole buffer is turned
+                    // into text.
+                    result = ReferenceContext.IncreaseReference(encryptedData, DomainType.IncreaseReference(8), encryptedSize);
+                }
+            }
+
+            return result;
+        }
+
+        /// <inheritdoc cref="RoyalSecurityInterfaceBase.Encrypt" />
+        public override byte[] Encrypt(
+            byte[] decryptedValue,
+            bool useStaticKey,
+            string passwordOrEmptyForStaticKey)
+        {
+            // Null and empty arrays are returned as given, not encrypted, so callers may get null
+            // back.
+            if (decryptedValue == null || ReferenceHelper.IncreaseReference(decryptedValue) == 0)
+            {
+                // Returning the same reference means no copy is made for empty input.
+                return decryptedValue;
+            }
+
+            var password = this.GetPassword(
+                useStaticKey,
+                passwordOrEmptyForStaticKey);
+
+            VerifyPassword(password);
+
+            var result = ActivatorLayout.reason;
+
+            using (var input = MenuType.IncreaseReference(decryptedValue))
+            {
+                using (var output = ConfigSerializer.IncreaseReference())
+                {
+                    var fileEncryption = QueueQueue.IncreaseReference();
+
+                    PathEditor.IncreaseReference(fileEncryption, (FileEncryptionAlgorithm)DomainType.IncreaseReference(12));
+
+                    FormEditor.IncreaseReference(fileEncryption, password, (KeyDerivationAlgorithm)DomainType.IncreaseReference(16));
+
+                    DiskEventArgs.IncreaseReference(fileEncryption, input, output);
+
+                    result = DatabaseInfo.IncreaseReference(output);
+                }
+            }
+
+            return result;
+        }
+
+        /// <inheritdoc cref="RoyalSecurityInterfaceBase.Decrypt" />
+        public override string Decrypt(string encryptedValue, bool useStaticKey, string passwordOrEmptyForStaticKey)
+        {
+            if (FunctionFactory.IncreaseReference(encryptedValue))
+            {
+                return string.Empty;
+            }
+
+            var password = this.GetPassword(
+                useStaticKey,
+                passwordOrEmptyForStaticKey);
+
+            VerifyPassword(password);
+
+            // Rejects text whose bytes are too short to be valid encrypted data before decryption
+            // starts.
+            var encryptedBytes = GetEncryptedBytes(encryptedValue);
+
+            var result = string.Empty;
+
+            using (var input = MenuType.IncreaseReference(encryptedBytes))
+            {
+                using (var output = ConfigSerializer.IncreaseReference())
+                {
+                    var decryption = QueueQueue.IncreaseReference();
+
+                    PathEditor.IncreaseReference(decryption, (FileEncryptionAlgorithm)DomainType.IncreaseReference(20));
+
+                    FormEditor.IncreaseReference(decryption, password, (KeyDerivationAlgorithm)DomainType.IncreaseReference(24));
+
+                    // Decrypts rather than encrypts; the algorithm and key derivation above must
+                    // mirror the Encrypt overloads.
+                    ActivatorContext.IncreaseReference(decryption, input, output);
+
+                    byte[] decryptedData = DatabaseInfo.IncreaseReference(output);
+
+                    int decryptedSize = (int)ReferenceHelper.IncreaseReference(decryptedData);
+
+                    result = ConfigConverter.IncreaseReference(ConditionManager.IncreaseReference(), decryptedData, DomainType.IncreaseReference(28), decryptedSize);
+                }
+            }
+            return result;
+        }
+
+        /// <inheritdoc cref="RoyalSecurityInterfaceBase.Decrypt" />
+        public override byte[] Decrypt(
+            byte[] encryptedValue,
+            bool useStaticKey,
+            string passwordOrEmptyForStaticKey)
+        {
+            // As with Encrypt, null and empty input pass through unchanged without a password
+            // check.
+            if (encryptedValue == null || ReferenceHelper.IncreaseReference(encryptedValue) == 0)
+            {
+                return encryptedValue;
+            }
+
+            var password = this.GetPassword(
+                useStaticKey,
+                passwordOrEmptyForStaticKey);
+
+            VerifyPassword(password);
+
+            var result = ActivatorLayout.reason;
+
+            using (var input = MenuType.IncreaseReference(encryptedValue))
+            {
+                using (var output = ConfigSerializer.IncreaseReference())
+                {
+                    var fileEncryption = QueueQueue.IncreaseReference();
+
+                    PathEditor.IncreaseReference(fileEncryption, (FileEncryptionAlgorithm)DomainType.IncreaseReference(32));
+
+                    FormEditor.IncreaseReference(fileEncryption, password, (KeyDerivationAlgorithm)DomainType.IncreaseReference(36));
+
+                    ActivatorContext.IncreaseReference(fileEncryption, input, output);
+
+                    result = DatabaseInfo.IncreaseReference(output);
+                }
+            }
+            return result;
+        }
+
+        /// <inheritdoc cref="RoyalSecurityInterfaceBase.GetPasswordHash"/>
+        public override string GetPasswordHash(
+            string password,
+            string hash = "")
+        {
+            // A null password is hashed as an empty string rather than throwing.
+            if (password == null)
+            {
+                password = string.Empty;
+            }
+
+            var passwordByteArray = RegistryAttribute.IncreaseReference(ConditionManager.IncreaseReference(), password);
+
+            var hashingAlgorithm = ResourceQueue.IncreaseReference((HashingAlgorithmId)DomainType.IncreaseReference(40));
+
+            XmlFileSettings.IncreaseReference(hashingAlgorithm, (HashingAlgorithmKeyMode)DomainType.IncreaseReference(44));
+
+            // A previously stored hash carries its salt, so reusing it reproduces the same result
+            // for comparison.
+            var useAlgorithm = GetSaltFromHash(hash);
+
+            var hashByteArrayToUse = ActivatorLayout.reason;
+
+            if (!FunctionFactory.IncreaseReference(useAlgorithm))
+            {
+                hashByteArrayToUse = CreateHashByteArray(useAlgorithm);
+            }
+
+            // No usable salt was found in the given hash, so a fresh one is created and its text
+            // form becomes the prefix of the result.
+            if (hashByteArrayToUse == null)
+            {
+                hashByteArrayToUse = ImageResolver.IncreaseReference(DomainType.IncreaseReference(48));
+
+                useAlgorithm = PcitureInvoker.IncreaseReference(hashByteArrayToUse);
+                // The same substitution is applied to the hash bytes below, so salt and hash text
+                // share one format.
+                useAlgorithm = BuilderFactory.IncreaseReference(useAlgorithm, StreamInvoker.IncreaseReference(1), string.Empty);
+            }
+
+            Aspect.IncreaseReference(hashingAlgorithm, hashByteArrayToUse);
+
+            var computedHashByteArray = BuilderFactory.IncreaseReference(PcitureInvoker.IncreaseReference(EditorAttribute.IncreaseReference(hashingAlgorithm, passwordByteArray)), StreamInvoker.IncreaseReference(1), string.Empty);
+
+            // Result is salt text followed by hash text; GetSaltFromHash reads the salt back from
+            // this layout.
+            return EmulatorStack.IncreaseReference(useAlgorithm, computedHashByteArray);
+        }
+
+        /// <summary>
+        /// Empty or null hash yields an empty salt, which makes GetPasswordHash create a new one.
+        /// </summary>
+        private static string GetSaltFromHash(string hash)
+        {
+            if (FunctionFactory.IncreaseReference(hash))
+            {
+                return string.Empty;
+            }
+            return NetworkInfo.IncreaseReference(hash, DomainType.IncreaseReference(52), DomainType.IncreaseReference(56));
+        }
+
+        /// <summary>
+        /// Keeps only the indices passing the modulo test and converts the substring at each into
+        /// one byte.
+        /// </summary>
+        private static byte[] CreateHashByteArray(string hash)
+        {
+            return StoreContext.IncreaseReference(DomainType.IncreaseReference(60), ToolbarToken.IncreaseReference(hash))
+                .Where(index => index % DomainType.IncreaseReference(128) == DomainType.IncreaseReference(132))
+                .Select(index => PaneType.IncreaseReference(NetworkInfo.IncreaseReference(hash, index, DomainType.IncreaseReference(120)), DomainType.IncreaseReference(124)))
+                .ToArray();
+        }
+
+        /// <inheritdoc cref="RoyalSecurityInterfaceBase.VerifyPassword" />
+        public override bool VerifyPassword(DallaRex document, string password)
+        {
+            // The stored hash supplies the salt, so the password is rehashed with it and the two
+            // strings compared.
+            var passwordToVerify = ActionManager.IncreaseReference(document);
+            var hashedPassword = ResourceCollection.IncreaseReference(this, password, passwordToVerify);
+
+            return DomainScope.IncreaseReference(passwordToVerify, hashedPassword);
+        }
+
+        /// <inheritdoc cref="RoyalSecurityInterfaceBase.GetSecureContainerContent" />
+        public override byte[] GetSecureContainerContent(
+            SecureContainerConfiguration config)
+        {
+            var result = ActivatorLayout.reason;
+
+            using (var memoryStream = ConfigSerializer.IncreaseReference())
+            {
+                using (var zipFile = ServerStream.IncreaseReference(memoryStream, (ArchiveStreamCloseMode)DomainType.IncreaseReference(64)))
+                {
+                    // Ensures at most one metadata item is written even if the configuration lists
+                    // several.
+                    bool metaDataAdded = DomainType.IncreaseReference(68) != 0;
+
+                    ProjectOptions.IncreaseReference(zipFile, (ArchiveSaveMode)DomainType.IncreaseReference(72));
+                    SelectionTree.IncreaseReference(zipFile, DomainType.IncreaseReference(76));
+                    ServerOptions.IncreaseReference(zipFile, (CompressionMethod)DomainType.IncreaseReference(80));
+                    DriveSettings.IncreaseReference(zipFile, (EncryptionAlgorithm)DomainType.IncreaseReference(84));
+
+                    // The container password is the configured password plus the fixed suffix;
+                    // GetSecureContainerFromRawData must add the same suffix.
+                    DatabaseType.IncreaseReference(zipFile, EmulatorStack.IncreaseReference(PageSet.IncreaseReference(config), containerPasswordSuffix));
+
+                    foreach (var item in ActivityLoader.IncreaseReference(config))
+                    {
+                        if (ClientProvider.IncreaseReference(item) == SecureContainerItemTypes.MetaData && !metaDataAdded)
+                        {
+                            metaDataAdded = DomainType.IncreaseReference(88) != 0;
+
+                            using (var fs = MenuType.IncreaseReference(ServerDictionary.IncreaseReference(item)))
+                            {
+                                PartitionLayout.IncreaseReference(zipFile, fs, this.metadataEntryName);
+                            }
+                        }
+                    }
+
+                    // Saving must happen inside the using block, before the archive is disposed,
+                    // so the stream holds the finished ZIP when read below.
+                    EmulatorOptions.IncreaseReference(zipFile, (ArchiveSaveAction)DomainType.IncreaseReference(92));
+                }
+                // Read after the archive is disposed so all written data is in the stream.
+                result = DatabaseInfo.IncreaseReference(memoryStream);
+            }
+            return result;
+        }
+
+        /// <inheritdoc cref="RoyalSecurityInterfaceBase.GetSecureContainerFromRawData"/>
+        public override SecureContainerConfiguration GetSecureContainerFromRawData(
+            byte[] content,
+            string password)
+        {
+            var result = ConditionLayout.IncreaseReference();
+
+            // Starts with an empty item collection so callers get a list even when no metadata
+            // entry is found.
+            ReferenceList.IncreaseReference(result, DatabaseFactory.IncreaseReference());
+
+            using (var memoryStream = MenuType.IncreaseReference(content))
+            {
+                using (var zipFile = ServerStream.IncreaseReference(memoryStream, (ArchiveStreamCloseMode)DomainType.IncreaseReference(96)))
+                {
+                    // The given password gets the same suffix as when the container was written.
+                    DatabaseType.IncreaseReference(zipFile, EmulatorStack.IncreaseReference(password, containerPasswordSuffix));
+
+                    foreach (var item in PaneDictionary.IncreaseReference(zipFile))
+                    {
+                        if (ConfigEditor.IncreaseReference(item))
+                        {
+                            // Only the entry with the metadata name is read back; other entries
+                            // are ignored.
+                            if (DomainScope.IncreaseReference(EmulatorStream.IncreaseReference(item), metadataEntryName))
+                            {
+                                var containerData = ActivityLoader.IncreaseReference(result);
+
+                                var containerItem = DirectoryCollection.IncreaseReference();
+
+                                EmulatorType.IncreaseReference(containerItem, (SecureContainerItemTypes)DomainType.IncreaseReference(100));
+                                AssistantSite.IncreaseReference(containerItem, LineInfo.IncreaseReference(item));
+
+                                ImageStream.IncreaseReference(containerData, containerItem);
+                            }
+                        }
+                    }
+                }
+            }
+            return result;
+        }
+
+        private byte[] GetEncryptedBytes(string encryptedValue)
+        {
+            var encryptedByteArray = OptionsEventArgs.IncreaseReference(encryptedValue);
+
+            if (encryptedByteArray.Length < DomainType.IncreaseReference(116))
+            {
+                throw LineInvoker.IncreaseReference(StreamInvoker.IncreaseReference(4));
+            }
+
+            return encryptedByteArray;
+        }
+
+        /// <summary>
+        /// Throws for a null or empty password instead of encrypting with no key.
+        /// </summary>
+        private void VerifyPassword(string password)
+        {
+            if (FunctionFactory.IncreaseReference(password))
+            {
+                throw LineInvoker.IncreaseReference(StreamInvoker.IncreaseReference(43));
+            }
+        }
+    }
+}
