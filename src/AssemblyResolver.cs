@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 namespace DallaRex.SecurityInterface.Desktop
@@ -27,8 +28,10 @@ namespace DallaRex.SecurityInterface.Desktop
 
         /// <summary>
         /// Calling this forces the static constructor to run; the body is empty on purpose and only
-        /// the registration side effect matters.
+        /// the registration side effect matters. It runs as the module initializer, before any
+        /// other class of the assembly.
         /// </summary>
+        [ModuleInitializer]
         internal static void Initialize()
         {
             try
