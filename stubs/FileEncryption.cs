@@ -29,14 +29,14 @@ namespace Rebex.Security
         private const int MacLength = 32;
         private const int Iterations = 10000;
 
-        private string password;
-
-        public FileEncryptionAlgorithm EncryptionAlgorithm { get; set; }
-
         /// <summary>
         /// The fewest bytes an output can have: salt, IV, one cipher block and the HMAC.
         /// </summary>
         private const int MinimumLength = SaltLength + IvLength + 16 + MacLength;
+
+        private string password;
+
+        public FileEncryptionAlgorithm EncryptionAlgorithm { get; set; }
 
         public void SetPassword(string password, KeyDerivationAlgorithm algorithm)
         {
