@@ -19,11 +19,11 @@ namespace DallaRex.SecurityInterface.Desktop
         /// </summary>
         static AssemblyResolver()
         {
-            DiskList.IncreaseReference(PathType.IncreaseReference(), new ResolveEventHandler(ResolveFromEmbedded));
-            LineConverter.IncreaseReference(PathType.IncreaseReference(), new ResolveEventHandler(OnAssemblyResolve));
-            Assembly assembly = PluginStream.IncreaseReference();
+            AppDomain.CurrentDomain.ResourceResolve += ResolveFromEmbedded;
+            AppDomain.CurrentDomain.AssemblyResolve += OnAssemblyResolve;
+            Assembly assembly = Assembly.GetExecutingAssembly();
             string resourceName = GetResourceName(assembly);
-            embeddedAssembly = DomainResolver.IncreaseReference(resourceName);
+            embeddedAssembly = Assembly.Load(resourceName);
         }
 
         /// <summary>
@@ -56,17 +56,17 @@ namespace DallaRex.SecurityInterface.Desktop
             byte[] data = null;
             try
             {
-                assembly = PluginStream.IncreaseReference();
+                assembly = Assembly.GetExecutingAssembly();
                 resourceName = GetResourceName(assembly);
-                if (XmlFileInvoker.IncreaseReference(PageConverter.IncreaseReference(args), resourceName))
+                if (args.Name == resourceName)
                 {
-                    stream = ConnectionTable.IncreaseReference(assembly, resourceName);
+                    stream = assembly.GetManifestResourceStream(resourceName);
                     // The resource bytes are read through the same routine and argument the
                     // constant and string tables use.
                     data = OptionsDesigner.IncreaseReference(97, stream);
-                    return ActionContext.IncreaseReference(data);
+                    return Assembly.Load(data);
                 }
-                return ClientToken.reason;
+                return null;
             }
             catch (Exception ex)
             {
@@ -85,14 +85,14 @@ namespace DallaRex.SecurityInterface.Desktop
             int commaIndex = 0;
             try
             {
-                name = ConditionInfo.IncreaseReference(assembly);
-                commaIndex = PcitureOptions.IncreaseReference(name, ',');
+                name = assembly.FullName;
+                commaIndex = name.IndexOf(',');
                 // A display name without a comma is used whole.
                 if (commaIndex >= 0)
                 {
-                    name = NetworkInfo.IncreaseReference(name, 0, commaIndex);
+                    name = name.Substring(0, commaIndex);
                 }
-                return ConditionLoader.IncreaseReference(name, '&');
+                return name + '&';
             }
             catch (Exception ex)
             {
@@ -115,20 +115,20 @@ namespace DallaRex.SecurityInterface.Desktop
             {
                 if (AssemblyResolver.embeddedAssembly != null)
                 {
-                    names = WindowList.IncreaseReference(AssemblyResolver.embeddedAssembly);
+                    names = AssemblyResolver.embeddedAssembly.GetManifestResourceNames();
                     index = 0;
-                    while (index < ProcessInfo.IncreaseReference(names))
+                    while (index < names.Length)
                     {
                         name = names[index];
                         // The first match wins; later names are not checked.
-                        if (DomainScope.IncreaseReference(name, PageConverter.IncreaseReference(args)))
+                        if (name == args.Name)
                         {
                             result = AssemblyResolver.embeddedAssembly;
                             return result;
                         }
                         index = index + 1;
                     }
-                    return ClientToken.reason;
+                    return null;
                 }
                 else
                 {

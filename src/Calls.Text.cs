@@ -7,14 +7,6 @@ using System.Text;
 
 namespace DallaRex.SecurityInterface.Desktop
 {
-    internal sealed class ProcessInfo
-    {
-        internal static int IncreaseReference(string[] values)
-        {
-            return values.Length;
-        }
-    }
-
     internal sealed class ReferenceHelper
     {
         internal static int IncreaseReference(byte[] values)
@@ -34,30 +26,11 @@ namespace DallaRex.SecurityInterface.Desktop
     /// <summary>
     /// Ordinal string equality.
     /// </summary>
-    internal sealed class XmlFileInvoker
-    {
-        internal static bool IncreaseReference(string first, string second)
-        {
-            return string.Equals(first, second);
-        }
-    }
-
-    /// <summary>
-    /// Ordinal string equality.
-    /// </summary>
     internal sealed class DomainScope
     {
         internal static bool IncreaseReference(string first, string second)
         {
             return string.Equals(first, second);
-        }
-    }
-
-    internal sealed class PcitureOptions
-    {
-        internal static int IncreaseReference(string text, char value)
-        {
-            return text.IndexOf(value);
         }
     }
 
@@ -85,14 +58,6 @@ namespace DallaRex.SecurityInterface.Desktop
         internal static char IncreaseReference(string text, int index)
         {
             return text[index];
-        }
-    }
-
-    internal sealed class ConditionLoader
-    {
-        internal static string IncreaseReference(string text, char value)
-        {
-            return text + value;
         }
     }
 
