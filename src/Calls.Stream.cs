@@ -40,22 +40,6 @@ namespace DallaRex.SecurityInterface.Desktop
         }
     }
 
-    internal sealed class MenuType
-    {
-        internal static MemoryStream IncreaseReference(byte[] buffer)
-        {
-            return new MemoryStream(buffer);
-        }
-    }
-
-    internal sealed class ConfigSerializer
-    {
-        internal static MemoryStream IncreaseReference()
-        {
-            return new MemoryStream();
-        }
-    }
-
     internal sealed class SolutionConverter
     {
         internal static int IncreaseReference(Stream stream)

@@ -1,6 +1,9 @@
 namespace DallaRexLibrary
 {
+    using System;
+    using System.IO;
     using System.Linq;
+    using System.Text;
 
     using global::DallaRex.SecurityInterface.Desktop;
     using Rebex.IO.Compression;
@@ -56,7 +59,7 @@ namespace DallaRexLibrary
             {
                 // User passwords are always combined with the static key, so the same user
                 // password gives different keys than it would on its own.
-                result = EmulatorStack.IncreaseReference(this.staticKey, passwordOrEmptyForStaticKey);
+                result = this.staticKey + passwordOrEmptyForStaticKey;
             }
 
             return result;
@@ -70,7 +73,7 @@ namespace DallaRexLibrary
         {
             // Empty input short-circuits before any password check, so an empty value never throws
             // even with a missing password.
-            if (FunctionFactory.IncreaseReference(decryptedValue))
+            if (string.IsNullOrEmpty(decryptedValue))
             {
                 return string.Empty;
             }
@@ -84,9 +87,9 @@ namespace DallaRexLibrary
 
             var result = string.Empty;
 
-            using (var input = MenuType.IncreaseReference(RegistryAttribute.IncreaseReference(ConditionManager.IncreaseReference(), decryptedValue)))
+            using (var input = new MemoryStream(Encoding.UTF8.GetBytes(decryptedValue)))
             {
-                using (var output = ConfigSerializer.IncreaseReference())
+                using (var output = new MemoryStream())
                 {
                     var fileEncryption = QueueQueue.IncreaseReference();
 
@@ -98,13 +101,13 @@ namespace DallaRexLibrary
 
                     DiskEventArgs.IncreaseReference(fileEncryption, input, output);
 
-                    var encryptedData = DatabaseInfo.IncreaseReference(output);
+                    var encryptedData = output.ToArray();
 
                     var encryptedSize = encryptedData.Length;
 
                     // The full encrypted length is passed explicitly so the whole buffer is turned
                     // into text.
-                    result = ReferenceContext.IncreaseReference(encryptedData, DomainType.IncreaseReference(8), encryptedSize);
+                    result = Convert.ToBase64String(encryptedData, DomainType.IncreaseReference(8), encryptedSize);
                 }
             }
 
@@ -119,7 +122,7 @@ namespace DallaRexLibrary
         {
             // Null and empty arrays are returned as given, not encrypted, so callers may get null
             // back.
-            if (decryptedValue == null || ReferenceHelper.IncreaseReference(decryptedValue) == 0)
+            if (decryptedValue == null || decryptedValue.Length == 0)
             {
                 // Returning the same reference means no copy is made for empty input.
                 return decryptedValue;
@@ -131,11 +134,11 @@ namespace DallaRexLibrary
 
             VerifyPassword(password);
 
-            var result = ActivatorLayout.reason;
+            byte[] result = null;
 
-            using (var input = MenuType.IncreaseReference(decryptedValue))
+            using (var input = new MemoryStream(decryptedValue))
             {
-                using (var output = ConfigSerializer.IncreaseReference())
+                using (var output = new MemoryStream())
                 {
                     var fileEncryption = QueueQueue.IncreaseReference();
 
@@ -145,7 +148,7 @@ namespace DallaRexLibrary
 
                     DiskEventArgs.IncreaseReference(fileEncryption, input, output);
 
-                    result = DatabaseInfo.IncreaseReference(output);
+                    result = output.ToArray();
                 }
             }
 
@@ -155,7 +158,7 @@ namespace DallaRexLibrary
         /// <inheritdoc cref="RoyalSecurityInterfaceBase.Decrypt" />
         public override string Decrypt(string encryptedValue, bool useStaticKey, string passwordOrEmptyForStaticKey)
         {
-            if (FunctionFactory.IncreaseReference(encryptedValue))
+            if (string.IsNullOrEmpty(encryptedValue))
             {
                 return string.Empty;
             }
@@ -172,9 +175,9 @@ namespace DallaRexLibrary
 
             var result = string.Empty;
 
-            using (var input = MenuType.IncreaseReference(encryptedBytes))
+            using (var input = new MemoryStream(encryptedBytes))
             {
-                using (var output = ConfigSerializer.IncreaseReference())
+                using (var output = new MemoryStream())
                 {
                     var decryption = QueueQueue.IncreaseReference();
 
@@ -186,11 +189,11 @@ namespace DallaRexLibrary
                     // mirror the Encrypt overloads.
                     ActivatorContext.IncreaseReference(decryption, input, output);
 
-                    byte[] decryptedData = DatabaseInfo.IncreaseReference(output);
+                    byte[] decryptedData = output.ToArray();
 
-                    int decryptedSize = (int)ReferenceHelper.IncreaseReference(decryptedData);
+                    int decryptedSize = decryptedData.Length;
 
-                    result = ConfigConverter.IncreaseReference(ConditionManager.IncreaseReference(), decryptedData, DomainType.IncreaseReference(28), decryptedSize);
+                    result = Encoding.UTF8.GetString(decryptedData, DomainType.IncreaseReference(28), decryptedSize);
                 }
             }
             return result;
@@ -204,7 +207,7 @@ namespace DallaRexLibrary
         {
             // As with Encrypt, null and empty input pass through unchanged without a password
             // check.
-            if (encryptedValue == null || ReferenceHelper.IncreaseReference(encryptedValue) == 0)
+            if (encryptedValue == null || encryptedValue.Length == 0)
             {
                 return encryptedValue;
             }
@@ -215,11 +218,11 @@ namespace DallaRexLibrary
 
             VerifyPassword(password);
 
-            var result = ActivatorLayout.reason;
+            byte[] result = null;
 
-            using (var input = MenuType.IncreaseReference(encryptedValue))
+            using (var input = new MemoryStream(encryptedValue))
             {
-                using (var output = ConfigSerializer.IncreaseReference())
+                using (var output = new MemoryStream())
                 {
                     var fileEncryption = QueueQueue.IncreaseReference();
 
@@ -229,7 +232,7 @@ namespace DallaRexLibrary
 
                     ActivatorContext.IncreaseReference(fileEncryption, input, output);
 
-                    result = DatabaseInfo.IncreaseReference(output);
+                    result = output.ToArray();
                 }
             }
             return result;
@@ -246,7 +249,7 @@ namespace DallaRexLibrary
                 password = string.Empty;
             }
 
-            var passwordByteArray = RegistryAttribute.IncreaseReference(ConditionManager.IncreaseReference(), password);
+            var passwordByteArray = Encoding.UTF8.GetBytes(password);
 
             var hashingAlgorithm = ResourceQueue.IncreaseReference((HashingAlgorithmId)DomainType.IncreaseReference(40));
 
@@ -256,9 +259,9 @@ namespace DallaRexLibrary
             // for comparison.
             var useAlgorithm = GetSaltFromHash(hash);
 
-            var hashByteArrayToUse = ActivatorLayout.reason;
+            byte[] hashByteArrayToUse = null;
 
-            if (!FunctionFactory.IncreaseReference(useAlgorithm))
+            if (!string.IsNullOrEmpty(useAlgorithm))
             {
                 hashByteArrayToUse = CreateHashByteArray(useAlgorithm);
             }
@@ -269,19 +272,19 @@ namespace DallaRexLibrary
             {
                 hashByteArrayToUse = ImageResolver.IncreaseReference(DomainType.IncreaseReference(48));
 
-                useAlgorithm = PcitureInvoker.IncreaseReference(hashByteArrayToUse);
+                useAlgorithm = BitConverter.ToString(hashByteArrayToUse);
                 // The same substitution is applied to the hash bytes below, so salt and hash text
                 // share one format.
-                useAlgorithm = BuilderFactory.IncreaseReference(useAlgorithm, StreamInvoker.IncreaseReference(1), string.Empty);
+                useAlgorithm = useAlgorithm.Replace(StreamInvoker.IncreaseReference(1), string.Empty);
             }
 
             Aspect.IncreaseReference(hashingAlgorithm, hashByteArrayToUse);
 
-            var computedHashByteArray = BuilderFactory.IncreaseReference(PcitureInvoker.IncreaseReference(EditorAttribute.IncreaseReference(hashingAlgorithm, passwordByteArray)), StreamInvoker.IncreaseReference(1), string.Empty);
+            var computedHashByteArray = BitConverter.ToString(EditorAttribute.IncreaseReference(hashingAlgorithm, passwordByteArray)).Replace(StreamInvoker.IncreaseReference(1), string.Empty);
 
             // Result is salt text followed by hash text; GetSaltFromHash reads the salt back from
             // this layout.
-            return EmulatorStack.IncreaseReference(useAlgorithm, computedHashByteArray);
+            return useAlgorithm + computedHashByteArray;
         }
 
         /// <summary>
@@ -289,11 +292,11 @@ namespace DallaRexLibrary
         /// </summary>
         private static string GetSaltFromHash(string hash)
         {
-            if (FunctionFactory.IncreaseReference(hash))
+            if (string.IsNullOrEmpty(hash))
             {
                 return string.Empty;
             }
-            return NetworkInfo.IncreaseReference(hash, DomainType.IncreaseReference(52), DomainType.IncreaseReference(56));
+            return hash.Substring(DomainType.IncreaseReference(52), DomainType.IncreaseReference(56));
         }
 
         /// <summary>
@@ -302,9 +305,9 @@ namespace DallaRexLibrary
         /// </summary>
         private static byte[] CreateHashByteArray(string hash)
         {
-            return StoreContext.IncreaseReference(DomainType.IncreaseReference(60), ToolbarToken.IncreaseReference(hash))
+            return Enumerable.Range(DomainType.IncreaseReference(60), hash.Length)
                 .Where(index => index % DomainType.IncreaseReference(128) == DomainType.IncreaseReference(132))
-                .Select(index => PaneType.IncreaseReference(NetworkInfo.IncreaseReference(hash, index, DomainType.IncreaseReference(120)), DomainType.IncreaseReference(124)))
+                .Select(index => Convert.ToByte(hash.Substring(index, DomainType.IncreaseReference(120)), DomainType.IncreaseReference(124)))
                 .ToArray();
         }
 
@@ -316,16 +319,16 @@ namespace DallaRexLibrary
             var passwordToVerify = ActionManager.IncreaseReference(document);
             var hashedPassword = ResourceCollection.IncreaseReference(this, password, passwordToVerify);
 
-            return DomainScope.IncreaseReference(passwordToVerify, hashedPassword);
+            return passwordToVerify == hashedPassword;
         }
 
         /// <inheritdoc cref="RoyalSecurityInterfaceBase.GetSecureContainerContent" />
         public override byte[] GetSecureContainerContent(
             SecureContainerConfiguration config)
         {
-            var result = ActivatorLayout.reason;
+            byte[] result = null;
 
-            using (var memoryStream = ConfigSerializer.IncreaseReference())
+            using (var memoryStream = new MemoryStream())
             {
                 using (var zipFile = ServerStream.IncreaseReference(memoryStream, (ArchiveStreamCloseMode)DomainType.IncreaseReference(64)))
                 {
@@ -340,7 +343,7 @@ namespace DallaRexLibrary
 
                     // The container password is the configured password plus the fixed suffix;
                     // GetSecureContainerFromRawData must add the same suffix.
-                    DatabaseType.IncreaseReference(zipFile, EmulatorStack.IncreaseReference(PageSet.IncreaseReference(config), containerPasswordSuffix));
+                    DatabaseType.IncreaseReference(zipFile, PageSet.IncreaseReference(config) + containerPasswordSuffix);
 
                     foreach (var item in ActivityLoader.IncreaseReference(config))
                     {
@@ -348,7 +351,7 @@ namespace DallaRexLibrary
                         {
                             metaDataAdded = DomainType.IncreaseReference(88) != 0;
 
-                            using (var fs = MenuType.IncreaseReference(ServerDictionary.IncreaseReference(item)))
+                            using (var fs = new MemoryStream(ServerDictionary.IncreaseReference(item)))
                             {
                                 PartitionLayout.IncreaseReference(zipFile, fs, this.metadataEntryName);
                             }
@@ -360,7 +363,7 @@ namespace DallaRexLibrary
                     EmulatorOptions.IncreaseReference(zipFile, (ArchiveSaveAction)DomainType.IncreaseReference(92));
                 }
                 // Read after the archive is disposed so all written data is in the stream.
-                result = DatabaseInfo.IncreaseReference(memoryStream);
+                result = memoryStream.ToArray();
             }
             return result;
         }
@@ -376,12 +379,12 @@ namespace DallaRexLibrary
             // entry is found.
             ReferenceList.IncreaseReference(result, DatabaseFactory.IncreaseReference());
 
-            using (var memoryStream = MenuType.IncreaseReference(content))
+            using (var memoryStream = new MemoryStream(content))
             {
                 using (var zipFile = ServerStream.IncreaseReference(memoryStream, (ArchiveStreamCloseMode)DomainType.IncreaseReference(96)))
                 {
                     // The given password gets the same suffix as when the container was written.
-                    DatabaseType.IncreaseReference(zipFile, EmulatorStack.IncreaseReference(password, containerPasswordSuffix));
+                    DatabaseType.IncreaseReference(zipFile, password + containerPasswordSuffix);
 
                     foreach (var item in PaneDictionary.IncreaseReference(zipFile))
                     {
@@ -389,7 +392,7 @@ namespace DallaRexLibrary
                         {
                             // Only the entry with the metadata name is read back; other entries
                             // are ignored.
-                            if (DomainScope.IncreaseReference(EmulatorStream.IncreaseReference(item), metadataEntryName))
+                            if (EmulatorStream.IncreaseReference(item) == metadataEntryName)
                             {
                                 var containerData = ActivityLoader.IncreaseReference(result);
 
@@ -409,11 +412,11 @@ namespace DallaRexLibrary
 
         private byte[] GetEncryptedBytes(string encryptedValue)
         {
-            var encryptedByteArray = OptionsEventArgs.IncreaseReference(encryptedValue);
+            var encryptedByteArray = Convert.FromBase64String(encryptedValue);
 
             if (encryptedByteArray.Length < DomainType.IncreaseReference(116))
             {
-                throw LineInvoker.IncreaseReference(StreamInvoker.IncreaseReference(4));
+                throw new ArgumentException(StreamInvoker.IncreaseReference(4));
             }
 
             return encryptedByteArray;
@@ -424,9 +427,9 @@ namespace DallaRexLibrary
         /// </summary>
         private void VerifyPassword(string password)
         {
-            if (FunctionFactory.IncreaseReference(password))
+            if (string.IsNullOrEmpty(password))
             {
-                throw LineInvoker.IncreaseReference(StreamInvoker.IncreaseReference(43));
+                throw new ArgumentException(StreamInvoker.IncreaseReference(43));
             }
         }
     }
