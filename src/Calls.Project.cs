@@ -24,14 +24,6 @@ namespace DallaRex.SecurityInterface.Desktop
         }
     }
 
-    internal sealed class ResourceCollection
-    {
-        internal static string IncreaseReference(DallaRexLibrary.RoyalSecurityInterface securityInterface, string password, string hash)
-        {
-            return securityInterface.GetPasswordHash(password, hash);
-        }
-    }
-
     /// <summary>
     /// Records the values a failing method held on the exception it caught, under the name of the
     /// form called and the count of earlier records, so whoever catches the rethrown exception can

@@ -1,6 +1,7 @@
 namespace DallaRexLibrary
 {
     using System;
+    using System.Collections.Generic;
     using System.IO;
     using System.Linq;
     using System.Text;
@@ -91,15 +92,15 @@ namespace DallaRexLibrary
             {
                 using (var output = new MemoryStream())
                 {
-                    var fileEncryption = QueueQueue.IncreaseReference();
+                    var fileEncryption = new FileEncryption();
 
-                    PathEditor.IncreaseReference(fileEncryption, (FileEncryptionAlgorithm)DomainType.IncreaseReference(0));
+                    fileEncryption.EncryptionAlgorithm = (FileEncryptionAlgorithm)DomainType.IncreaseReference(0);
 
                     // The algorithm and key derivation set here must match those used in Decrypt,
                     // or earlier output cannot be read back.
-                    FormEditor.IncreaseReference(fileEncryption, password, (KeyDerivationAlgorithm)DomainType.IncreaseReference(4));
+                    fileEncryption.SetPassword(password, (KeyDerivationAlgorithm)DomainType.IncreaseReference(4));
 
-                    DiskEventArgs.IncreaseReference(fileEncryption, input, output);
+                    fileEncryption.Encrypt(input, output);
 
                     var encryptedData = output.ToArray();
 
@@ -140,13 +141,13 @@ namespace DallaRexLibrary
             {
                 using (var output = new MemoryStream())
                 {
-                    var fileEncryption = QueueQueue.IncreaseReference();
+                    var fileEncryption = new FileEncryption();
 
-                    PathEditor.IncreaseReference(fileEncryption, (FileEncryptionAlgorithm)DomainType.IncreaseReference(12));
+                    fileEncryption.EncryptionAlgorithm = (FileEncryptionAlgorithm)DomainType.IncreaseReference(12);
 
-                    FormEditor.IncreaseReference(fileEncryption, password, (KeyDerivationAlgorithm)DomainType.IncreaseReference(16));
+                    fileEncryption.SetPassword(password, (KeyDerivationAlgorithm)DomainType.IncreaseReference(16));
 
-                    DiskEventArgs.IncreaseReference(fileEncryption, input, output);
+                    fileEncryption.Encrypt(input, output);
 
                     result = output.ToArray();
                 }
@@ -179,15 +180,15 @@ namespace DallaRexLibrary
             {
                 using (var output = new MemoryStream())
                 {
-                    var decryption = QueueQueue.IncreaseReference();
+                    var decryption = new FileEncryption();
 
-                    PathEditor.IncreaseReference(decryption, (FileEncryptionAlgorithm)DomainType.IncreaseReference(20));
+                    decryption.EncryptionAlgorithm = (FileEncryptionAlgorithm)DomainType.IncreaseReference(20);
 
-                    FormEditor.IncreaseReference(decryption, password, (KeyDerivationAlgorithm)DomainType.IncreaseReference(24));
+                    decryption.SetPassword(password, (KeyDerivationAlgorithm)DomainType.IncreaseReference(24));
 
                     // Decrypts rather than encrypts; the algorithm and key derivation above must
                     // mirror the Encrypt overloads.
-                    ActivatorContext.IncreaseReference(decryption, input, output);
+                    decryption.Decrypt(input, output);
 
                     byte[] decryptedData = output.ToArray();
 
@@ -224,13 +225,13 @@ namespace DallaRexLibrary
             {
                 using (var output = new MemoryStream())
                 {
-                    var fileEncryption = QueueQueue.IncreaseReference();
+                    var fileEncryption = new FileEncryption();
 
-                    PathEditor.IncreaseReference(fileEncryption, (FileEncryptionAlgorithm)DomainType.IncreaseReference(32));
+                    fileEncryption.EncryptionAlgorithm = (FileEncryptionAlgorithm)DomainType.IncreaseReference(32);
 
-                    FormEditor.IncreaseReference(fileEncryption, password, (KeyDerivationAlgorithm)DomainType.IncreaseReference(36));
+                    fileEncryption.SetPassword(password, (KeyDerivationAlgorithm)DomainType.IncreaseReference(36));
 
-                    ActivatorContext.IncreaseReference(fileEncryption, input, output);
+                    fileEncryption.Decrypt(input, output);
 
                     result = output.ToArray();
                 }
@@ -251,9 +252,9 @@ namespace DallaRexLibrary
 
             var passwordByteArray = Encoding.UTF8.GetBytes(password);
 
-            var hashingAlgorithm = ResourceQueue.IncreaseReference((HashingAlgorithmId)DomainType.IncreaseReference(40));
+            var hashingAlgorithm = new HashingAlgorithm((HashingAlgorithmId)DomainType.IncreaseReference(40));
 
-            XmlFileSettings.IncreaseReference(hashingAlgorithm, (HashingAlgorithmKeyMode)DomainType.IncreaseReference(44));
+            hashingAlgorithm.KeyMode = (HashingAlgorithmKeyMode)DomainType.IncreaseReference(44);
 
             // A previously stored hash carries its salt, so reusing it reproduces the same result
             // for comparison.
@@ -278,9 +279,9 @@ namespace DallaRexLibrary
                 useAlgorithm = useAlgorithm.Replace(StreamInvoker.IncreaseReference(1), string.Empty);
             }
 
-            Aspect.IncreaseReference(hashingAlgorithm, hashByteArrayToUse);
+            hashingAlgorithm.SetKey(hashByteArrayToUse);
 
-            var computedHashByteArray = BitConverter.ToString(EditorAttribute.IncreaseReference(hashingAlgorithm, passwordByteArray)).Replace(StreamInvoker.IncreaseReference(1), string.Empty);
+            var computedHashByteArray = BitConverter.ToString(hashingAlgorithm.ComputeHash(passwordByteArray)).Replace(StreamInvoker.IncreaseReference(1), string.Empty);
 
             // Result is salt text followed by hash text; GetSaltFromHash reads the salt back from
             // this layout.
@@ -316,8 +317,8 @@ namespace DallaRexLibrary
         {
             // The stored hash supplies the salt, so the password is rehashed with it and the two
             // strings compared.
-            var passwordToVerify = ActionManager.IncreaseReference(document);
-            var hashedPassword = ResourceCollection.IncreaseReference(this, password, passwordToVerify);
+            var passwordToVerify = document.PasswordHash;
+            var hashedPassword = this.GetPasswordHash(password, passwordToVerify);
 
             return passwordToVerify == hashedPassword;
         }
@@ -330,37 +331,37 @@ namespace DallaRexLibrary
 
             using (var memoryStream = new MemoryStream())
             {
-                using (var zipFile = ServerStream.IncreaseReference(memoryStream, (ArchiveStreamCloseMode)DomainType.IncreaseReference(64)))
+                using (var zipFile = new ZipArchive(memoryStream, (ArchiveStreamCloseMode)DomainType.IncreaseReference(64)))
                 {
                     // Ensures at most one metadata item is written even if the configuration lists
                     // several.
                     bool metaDataAdded = DomainType.IncreaseReference(68) != 0;
 
-                    ProjectOptions.IncreaseReference(zipFile, (ArchiveSaveMode)DomainType.IncreaseReference(72));
-                    SelectionTree.IncreaseReference(zipFile, DomainType.IncreaseReference(76));
-                    ServerOptions.IncreaseReference(zipFile, (CompressionMethod)DomainType.IncreaseReference(80));
-                    DriveSettings.IncreaseReference(zipFile, (EncryptionAlgorithm)DomainType.IncreaseReference(84));
+                    zipFile.SaveMode = (ArchiveSaveMode)DomainType.IncreaseReference(72);
+                    zipFile.CompressionLevel = DomainType.IncreaseReference(76);
+                    zipFile.CompressionMethod = (CompressionMethod)DomainType.IncreaseReference(80);
+                    zipFile.EncryptionAlgorithm = (EncryptionAlgorithm)DomainType.IncreaseReference(84);
 
                     // The container password is the configured password plus the fixed suffix;
                     // GetSecureContainerFromRawData must add the same suffix.
-                    DatabaseType.IncreaseReference(zipFile, PageSet.IncreaseReference(config) + containerPasswordSuffix);
+                    zipFile.Password = config.Password + containerPasswordSuffix;
 
-                    foreach (var item in ActivityLoader.IncreaseReference(config))
+                    foreach (var item in config.Items)
                     {
-                        if (ClientProvider.IncreaseReference(item) == SecureContainerItemTypes.MetaData && !metaDataAdded)
+                        if (item.ItemType == SecureContainerItemTypes.MetaData && !metaDataAdded)
                         {
                             metaDataAdded = DomainType.IncreaseReference(88) != 0;
 
-                            using (var fs = new MemoryStream(ServerDictionary.IncreaseReference(item)))
+                            using (var fs = new MemoryStream(item.Data))
                             {
-                                PartitionLayout.IncreaseReference(zipFile, fs, this.metadataEntryName);
+                                zipFile.AddFile(fs, this.metadataEntryName);
                             }
                         }
                     }
 
                     // Saving must happen inside the using block, before the archive is disposed,
                     // so the stream holds the finished ZIP when read below.
-                    EmulatorOptions.IncreaseReference(zipFile, (ArchiveSaveAction)DomainType.IncreaseReference(92));
+                    zipFile.Save((ArchiveSaveAction)DomainType.IncreaseReference(92));
                 }
                 // Read after the archive is disposed so all written data is in the stream.
                 result = memoryStream.ToArray();
@@ -373,35 +374,35 @@ namespace DallaRexLibrary
             byte[] content,
             string password)
         {
-            var result = ConditionLayout.IncreaseReference();
+            var result = new SecureContainerConfiguration();
 
             // Starts with an empty item collection so callers get a list even when no metadata
             // entry is found.
-            ReferenceList.IncreaseReference(result, DatabaseFactory.IncreaseReference());
+            result.Items = new List<SecureContainerItem>();
 
             using (var memoryStream = new MemoryStream(content))
             {
-                using (var zipFile = ServerStream.IncreaseReference(memoryStream, (ArchiveStreamCloseMode)DomainType.IncreaseReference(96)))
+                using (var zipFile = new ZipArchive(memoryStream, (ArchiveStreamCloseMode)DomainType.IncreaseReference(96)))
                 {
                     // The given password gets the same suffix as when the container was written.
-                    DatabaseType.IncreaseReference(zipFile, password + containerPasswordSuffix);
+                    zipFile.Password = password + containerPasswordSuffix;
 
-                    foreach (var item in PaneDictionary.IncreaseReference(zipFile))
+                    foreach (var item in zipFile.Items)
                     {
-                        if (ConfigEditor.IncreaseReference(item))
+                        if (item.IsFile)
                         {
                             // Only the entry with the metadata name is read back; other entries
                             // are ignored.
-                            if (EmulatorStream.IncreaseReference(item) == metadataEntryName)
+                            if (item.Name == metadataEntryName)
                             {
-                                var containerData = ActivityLoader.IncreaseReference(result);
+                                var containerData = result.Items;
 
-                                var containerItem = DirectoryCollection.IncreaseReference();
+                                var containerItem = new SecureContainerItem();
 
-                                EmulatorType.IncreaseReference(containerItem, (SecureContainerItemTypes)DomainType.IncreaseReference(100));
-                                AssistantSite.IncreaseReference(containerItem, LineInfo.IncreaseReference(item));
+                                containerItem.ItemType = (SecureContainerItemTypes)DomainType.IncreaseReference(100);
+                                containerItem.Data = item.GetContent();
 
-                                ImageStream.IncreaseReference(containerData, containerItem);
+                                containerData.Add(containerItem);
                             }
                         }
                     }
