@@ -1,9 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
-using System.Linq;
-using System.Security.Cryptography;
-using System.Text;
 
 namespace DallaRex.SecurityInterface.Desktop
 {
@@ -63,22 +59,6 @@ namespace DallaRex.SecurityInterface.Desktop
         internal static void IncreaseReference(byte[] values)
         {
             Array.Reverse(values);
-        }
-    }
-
-    /// <summary>
-    /// A new salt: that many bytes from the cryptographic random number generator.
-    /// </summary>
-    internal sealed class ImageResolver
-    {
-        internal static byte[] IncreaseReference(int length)
-        {
-            byte[] salt = new byte[length];
-            using (RandomNumberGenerator generator = RandomNumberGenerator.Create())
-            {
-                generator.GetBytes(salt);
-            }
-            return salt;
         }
     }
 }

@@ -4,6 +4,7 @@ namespace DallaRexLibrary
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;
+    using System.Security.Cryptography;
     using System.Text;
 
     using global::DallaRex.SecurityInterface.Desktop;
@@ -271,7 +272,7 @@ namespace DallaRexLibrary
             // form becomes the prefix of the result.
             if (hashByteArrayToUse == null)
             {
-                hashByteArrayToUse = ImageResolver.IncreaseReference(DomainType.IncreaseReference(48));
+                hashByteArrayToUse = CreateSalt(DomainType.IncreaseReference(48));
 
                 useAlgorithm = BitConverter.ToString(hashByteArrayToUse);
                 // The same substitution is applied to the hash bytes below, so salt and hash text
@@ -298,6 +299,19 @@ namespace DallaRexLibrary
                 return string.Empty;
             }
             return hash.Substring(DomainType.IncreaseReference(52), DomainType.IncreaseReference(56));
+        }
+
+        /// <summary>
+        /// A new salt: that many bytes from the cryptographic random number generator.
+        /// </summary>
+        private static byte[] CreateSalt(int length)
+        {
+            byte[] salt = new byte[length];
+            using (RandomNumberGenerator generator = RandomNumberGenerator.Create())
+            {
+                generator.GetBytes(salt);
+            }
+            return salt;
         }
 
         /// <summary>
