@@ -259,34 +259,34 @@ namespace DallaRexLibrary
 
             // A previously stored hash carries its salt, so reusing it reproduces the same result
             // for comparison.
-            var useAlgorithm = GetSaltFromHash(hash);
+            var salt = GetSaltFromHash(hash);
 
-            byte[] hashByteArrayToUse = null;
+            byte[] saltByteArray = null;
 
-            if (!string.IsNullOrEmpty(useAlgorithm))
+            if (!string.IsNullOrEmpty(salt))
             {
-                hashByteArrayToUse = CreateHashByteArray(useAlgorithm);
+                saltByteArray = CreateHashByteArray(salt);
             }
 
             // No usable salt was found in the given hash, so a fresh one is created and its text
             // form becomes the prefix of the result.
-            if (hashByteArrayToUse == null)
+            if (saltByteArray == null)
             {
-                hashByteArrayToUse = CreateSalt(DomainType.IncreaseReference(48));
+                saltByteArray = CreateSalt(DomainType.IncreaseReference(48));
 
-                useAlgorithm = BitConverter.ToString(hashByteArrayToUse);
+                salt = BitConverter.ToString(saltByteArray);
                 // The same substitution is applied to the hash bytes below, so salt and hash text
                 // share one format.
-                useAlgorithm = useAlgorithm.Replace(StreamInvoker.IncreaseReference(1), string.Empty);
+                salt = salt.Replace(StreamInvoker.IncreaseReference(1), string.Empty);
             }
 
-            hashingAlgorithm.SetKey(hashByteArrayToUse);
+            hashingAlgorithm.SetKey(saltByteArray);
 
-            var computedHashByteArray = BitConverter.ToString(hashingAlgorithm.ComputeHash(passwordByteArray)).Replace(StreamInvoker.IncreaseReference(1), string.Empty);
+            var computedHash = BitConverter.ToString(hashingAlgorithm.ComputeHash(passwordByteArray)).Replace(StreamInvoker.IncreaseReference(1), string.Empty);
 
             // Result is salt text followed by hash text; GetSaltFromHash reads the salt back from
             // this layout.
-            return useAlgorithm + computedHashByteArray;
+            return salt + computedHash;
         }
 
         /// <summary>
@@ -331,10 +331,10 @@ namespace DallaRexLibrary
         {
             // The stored hash supplies the salt, so the password is rehashed with it and the two
             // strings compared.
-            var passwordToVerify = document.PasswordHash;
-            var hashedPassword = this.GetPasswordHash(password, passwordToVerify);
+            var storedPasswordHash = document.PasswordHash;
+            var hashedPassword = this.GetPasswordHash(password, storedPasswordHash);
 
-            return passwordToVerify == hashedPassword;
+            return storedPasswordHash == hashedPassword;
         }
 
         /// <inheritdoc cref="RoyalSecurityInterfaceBase.GetSecureContainerContent" />
@@ -409,14 +409,12 @@ namespace DallaRexLibrary
                             // are ignored.
                             if (item.Name == metadataEntryName)
                             {
-                                var containerData = result.Items;
-
                                 var containerItem = new SecureContainerItem();
 
                                 containerItem.ItemType = (SecureContainerItemTypes)DomainType.IncreaseReference(100);
                                 containerItem.Data = item.GetContent();
 
-                                containerData.Add(containerItem);
+                                result.Items.Add(containerItem);
                             }
                         }
                     }
